@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class EchoListener : MonoBehaviour
+{
+	private float latEchoReceiveTime;
+	private float currentTime;
+
+	private float disconnectionTimeout = 10;
+
+	void Start()
+	{
+		Singleton<NetworkingBase>.Instance.OnEcho += OnEchoReceived;
+		OnEchoReceived();
+	}
+
+	void Update()
+	{
+		if (currentTime > latEchoReceiveTime + disconnectionTimeout)
+		{
+			if (Singleton<NetworkingBase>.Instance != null)
+			{
+				Singleton<NetworkingBase>.Instance.OnErrorHandled(NetworkBase.ErrorCode.internetConnectionLost);
+			}
+		}
+
+		currentTime += Time.deltaTime;
+	}
+
+	void OnEchoReceived()
+	{
+		latEchoReceiveTime = currentTime;
+	}
+
+	void OnDestroy()
+	{
+		Singleton<NetworkingBase>.Instance.OnEcho -= OnEchoReceived;
+	}
+}
