@@ -142,7 +142,7 @@ public class UsersHandler : MonoBehaviour
 
         // Ability views are cleared in any state, but the entry and the view object are removed
         // only during PreStart.
-        if (Singleton<GameManager>.Instance.gameState == GameState.PreStart)
+        if (Singleton<GameManager>.Instance.gameState == GameManager.GameState.WaitingForPlayers)
 		{
 			usersLeaderBoard.Remove(usersLeaderBoard.Find(player => player.UserId == userId));
 

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class AbilityIconConfig
+{
+    public AbilityType abilityType;
+    public Sprite abilityIcon;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AbilityShield : MonoBehaviour
+{
+    public bool CheckIgnoreByID(int playerId)
+    {
+        return false;
+    }
+}

@@ -1,0 +1,6 @@
+public enum AnimationSyncTypeEnum
+{
+    Disabled,
+    Discrete,
+    Continuous
+}

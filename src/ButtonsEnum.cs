@@ -1,0 +1,10 @@
+public enum ButtonsEnum
+{
+    UpButton,
+    DownButton,
+    RightButton,
+    LeftButton,
+    AbilityButton,
+    DefenceButton,
+    SprintButton
+}

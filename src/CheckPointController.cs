@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CheckPointController : MonoBehaviour
+{
+    public int id;
+    public CheckPointHandler manager;
+}

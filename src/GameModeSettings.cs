@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class GameModeSettings
+{
+    public GameMode gameMod;
+
+    public SpecialEventInfo CurrentSpecialEventInfo { get; set; }
+}

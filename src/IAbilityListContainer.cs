@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IAbilityListContainer
+{
+    GameObject GetCurrent();
+    void RemoveListener(AbilityBehaviour ability);
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class LauncherItem
+{
+    public int skinId;
+    public AbilityLauncher launcher;
+}

@@ -1,0 +1,6 @@
+public class LeaderboardItem
+{
+    public string userName;
+    public int modelID;
+    public int scores;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ModelView : MonoBehaviour
+{
+    public int currentId;
+
+    public void SetStartToggle()
+    {
+    }
+}

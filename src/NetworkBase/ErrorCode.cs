@@ -1,0 +1,7 @@
+namespace NetworkBase
+{
+    public enum ErrorCode
+    {
+        internetConnectionLost
+    }
+}

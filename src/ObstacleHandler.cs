@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+
+public class ObstacleHandler : MonoBehaviour
+{
+    public Action<ObstacleTypeEnum> onCharacterHit;
+}

@@ -1,0 +1,6 @@
+public enum ObstacleTypeEnum
+{
+    Spikes,
+    Saw,
+    Fall
+}

@@ -1,0 +1,5 @@
+public class RefillProduct
+{
+    public int coins;
+    public string localizedPrice;
+}

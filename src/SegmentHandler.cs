@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SegmentHandler : MonoBehaviour
+{
+    public bool CanUserFinish()
+    {
+        return true;
+    }
+}

@@ -1,0 +1,5 @@
+public enum ServerType
+{
+    Dev,
+    Prod
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SingleCamera : MonoBehaviour
+{
+    public Vector3 cameraOffset;
+
+    public void SpectatorModeOff()
+    {
+    }
+}

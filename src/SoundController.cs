@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SoundController : MonoBehaviour
+{
+    public void Play(bool loop)
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SpecialCollisionTrigger : MonoBehaviour
+{
+    public void RecieveRayCast(bool isMine)
+    {
+    }
+}

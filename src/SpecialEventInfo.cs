@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class SpecialEventInfo
+{
+    public string mapName;
+    public int opponentAvatarId;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class TeleportConfig
+{
+    public float XOffset;
+    public float YOffset;
+}
