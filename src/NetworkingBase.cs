@@ -30,6 +30,7 @@ public class NetworkingBase : Singleton<NetworkingBase>
 
     GameServer.Peer peer;
     float nextEchoTime;
+    string facebookId;
 
     public bool isConnected
     {
@@ -56,6 +57,10 @@ public class NetworkingBase : Singleton<NetworkingBase>
             { (byte)ParameterCode.userName, userName },
             { (byte)ParameterCode.avatarId, PlayerInfoKeeper.avatarId }
         });
+        if (facebookId != null)
+        {
+            AttachFacebookIdToCurrentDevice(facebookId);
+        }
     }
 
     void Update()
@@ -223,8 +228,12 @@ public class NetworkingBase : Singleton<NetworkingBase>
         });
     }
 
+    /// <summary>
+    /// The id is kept and attached again on every connection, so a sign-in before the connection is not lost.
+    /// </summary>
     public void AttachFacebookIdToCurrentDevice(string facebookId)
     {
+        this.facebookId = facebookId;
         Send(OperationCode.AttachFacebookId, new Dictionary<byte, object> { { (byte)ParameterCode.facebookId, facebookId } });
     }
 
