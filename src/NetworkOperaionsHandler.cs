@@ -40,6 +40,7 @@ public class NetworkOperaionsHandler : MonoBehaviour
         switch (code)
         {
             case EventCode.JoinedRoom:
+                Singleton<SettingsManager>.Instance.roomSettings.roomId = (int)data[(byte)ParameterCode.roomId];
                 foreach (Dictionary<byte, object> item in (List<object>)data[(byte)ParameterCode.players])
                 {
                     Spawn(item, (int)userId);

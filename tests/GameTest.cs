@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using NetworkBase;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -29,6 +31,26 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         Engine.Reset();
+    }
+
+    // The start scene with its sheets and server, then a map whose room holds the local player.
+    protected static void EnterMap()
+    {
+        Scenes.Start();
+        RunUntil(() => Singleton<NetworkingBase>.Instance.isConnected && GameEnergyManager.isInited && Singleton<SettingsManager>.Instance.roomSettings.maxPlayers > 0);
+        Scenes.Map();
+        RunUntil(() => Singleton<NetworkingBase>.Instance.me != null);
+    }
+
+    // Another game client, logged in to the server as the real one would; it joins the local room.
+    protected static GameServer.Peer Other(string name)
+    {
+        var peer = GameServer.Connect(Scenes.ServerAddress);
+        peer.Send(OperationCode.Login, new Dictionary<byte, object> { { (byte)ParameterCode.deviceId, name }, { (byte)ParameterCode.userName, name }, { (byte)ParameterCode.avatarId, 1 } });
+        var room = Singleton<SettingsManager>.Instance.roomSettings;
+        peer.Send(OperationCode.JoinRoom, new Dictionary<byte, object> { { (byte)ParameterCode.roomId, room.roomId }, { (byte)ParameterCode.mapName, room.mapName }, { (byte)ParameterCode.maxPlayers, room.maxPlayers } });
+        Engine.Frame();
+        return peer;
     }
 
     // Runs frames until the condition holds, and fails the test when it never does.
