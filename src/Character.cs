@@ -11,6 +11,13 @@ public class Character : MonoBehaviour
     public float currentStamina;
     public int currentDistance;
 
+    void Awake()
+    {
+        info = GetComponent<PlayerInfo>();
+        abilityHandler = GetComponentsInChildren<AbilityHandler>(true)[0];
+        config = Singleton<SettingsManager>.Instance.characterSettings;
+    }
+
     public void ReceiveExplosion(Vector3 direction, float force)
     {
     }
