@@ -87,7 +87,7 @@ public class CheckPointHandler : MonoBehaviour
             spectialBotCheckPoint++;
             if (spectialBotCheckPoint >= checkPoints.Count)
             {
-                currentCheckPoint = 0;
+                spectialBotCheckPoint = 0;
                 currentLap++;
                 if (currentLap >= laps)
                 {

@@ -113,6 +113,9 @@ public class NetworkOperaionsHandler : MonoBehaviour
                 }
                 game.HandleAllUsersAreFinished(leaderboard);
                 break;
+            case EventCode.CheckPoint:
+                game.segmentHandler.StartSegmentCountdown();
+                break;
         }
     }
 
