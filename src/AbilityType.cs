@@ -1,3 +1,6 @@
+/// <summary>
+/// The abilities that can run. AbilitySpawnManager spawns the values 1 to 5; None is no ability.
+/// </summary>
 public enum AbilityType : byte
 {
     None,
@@ -5,8 +8,5 @@ public enum AbilityType : byte
     BlinkOrb,
     Bomb,
     Lightning,
-    Tornado,
-    Hook,
-    Teleport,
     Shield
 }

@@ -20,9 +20,19 @@ public class Character : MonoBehaviour
 
     public void ReceiveExplosion(Vector3 direction, float force)
     {
+        knockedOutUntil = Time.time + config.knockedOutTimeInSeconds;
+        explosionVelocity = direction * force;
     }
 
     public void BoostCharacter()
     {
+        boostedUntil = Time.time + config.boostTime;
     }
+
+    /// <summary>
+    /// Left by ability hits and boosts for the movement to read.
+    /// </summary>
+    public float knockedOutUntil;
+    public Vector3 explosionVelocity;
+    public float boostedUntil;
 }

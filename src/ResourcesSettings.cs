@@ -7,4 +7,5 @@ public class ResourcesSettings
     public BlinkOrbLauncher blinkLauncher;
     public List<LauncherItem> launcherPrefab = new List<LauncherItem>();
     public AbilityLauncher defaultLauncher;
+    public UltimativeAbilityLauncher ultimateLauncher;
 }
