@@ -24,7 +24,7 @@ public class Missile : AbilityBehaviour
     {
         // Moves the spawn position by startOffset rotated into the missile's frame, one unit along
         // its right by default.
-        transform.Translate(transform.rotation * startOffset);
+        transform.Translate(transform.rotation * startOffset, Space.World);
     }
 
     protected virtual void Start()
@@ -88,7 +88,7 @@ public class Missile : AbilityBehaviour
 
     protected virtual void Move()
     {
-        transform.Translate(transform.right * speed * Time.fixedDeltaTime);
+        transform.Translate(transform.right * speed * Time.fixedDeltaTime, Space.World);
     }
 
     protected virtual void OnTimeExpired()

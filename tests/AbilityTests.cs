@@ -177,6 +177,20 @@ public class AbilityTests : GameTest
     }
 
     [Fact]
+    public void RocketFiredFacingLeftFliesLeft()
+    {
+        Enter();
+        me.transform.rotation = Quaternion.Euler(0, 180, 0);
+        var rocket = Fire<Missile>(AbilityType.Rocket);
+        float x = rocket.transform.position.x;
+
+        Engine.Run(1);
+
+        Assert.True(x < 0);
+        Assert.Equal(x - 20, rocket.transform.position.x, 1);
+    }
+
+    [Fact]
     public void RocketIsAnnouncedFliesAndExpires()
     {
         Enter();

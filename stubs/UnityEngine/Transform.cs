@@ -5,6 +5,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    public enum Space { World, Self }
+
     public class Transform : Component, IEnumerable
     {
         [NonSerialized] internal Transform parentT;
@@ -74,9 +76,9 @@ namespace UnityEngine
             return Vector3.Scale(Vector3.Inverse(localScale), Quaternion.Inverse(localRotation) * (v - localPosition));
         }
 
-        public void Translate(Vector3 translation)
+        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
         {
-            position += rotation * translation;
+            position += relativeTo == Space.World ? translation : rotation * translation;
         }
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
