@@ -18,7 +18,6 @@ public class AbilityHandler : MonoBehaviour
     {
         view = GetComponent<AbilityView>();
         character = transform.parent.GetComponent<Character>();
-        character.currentMana = character.config.ManaCharges;
     }
 
     void FixedUpdate()
