@@ -33,11 +33,16 @@ public abstract class GameTest : IDisposable
         Engine.Reset();
     }
 
-    // The start scene with its sheets and server, then a map whose room holds the local player.
-    protected static void EnterMap()
+    // The start scene with its sheets and server, then a map whose room holds the local player;
+    // beforeMap changes the settings first, as a build or the menus would.
+    protected static void EnterMap(Action beforeMap = null)
     {
         Scenes.Start();
         RunUntil(() => Singleton<NetworkingBase>.Instance.isConnected && GameEnergyManager.isInited && Singleton<SettingsManager>.Instance.roomSettings.maxPlayers > 0);
+        if (beforeMap != null)
+        {
+            beforeMap();
+        }
         Scenes.Map();
         RunUntil(() => Singleton<NetworkingBase>.Instance.me != null);
     }

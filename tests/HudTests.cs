@@ -10,9 +10,9 @@ using Xunit;
 public class HudTests : GameTest
 {
     // The map with the local player, then its HUD.
-    static void EnterHud()
+    static void EnterHud(Action beforeMap = null)
     {
-        EnterMap();
+        EnterMap(beforeMap);
         HudScene.Build();
         Engine.Frame();
     }
@@ -117,10 +117,12 @@ public class HudTests : GameTest
     [Fact]
     public void MobileButtonsUpDownAbilityDefenceLastOneFixedStepDirectionsAndSprintStay()
     {
-        EnterHud();
-        Application.isMobilePlatform = true;
-        Settings.mobileInputType = InputSettings.InputType.Joystick;
-        Settings.standaloneInputType = InputSettings.InputType.Swipe;
+        EnterHud(() =>
+        {
+            Application.isMobilePlatform = true;
+            Settings.mobileInputType = InputSettings.InputType.Joystick;
+            Settings.standaloneInputType = InputSettings.InputType.Swipe;
+        });
         var input = InputController.current;
         Assert.IsType<MobileInput>(input);
 
@@ -179,9 +181,11 @@ public class HudTests : GameTest
     [Fact]
     public void SwipeTakesOneDirectionPerPressPastAFifthOfTheScreenHeight()
     {
-        EnterHud();
-        Application.isMobilePlatform = true;
-        Settings.mobileInputType = InputSettings.InputType.Swipe;
+        EnterHud(() =>
+        {
+            Application.isMobilePlatform = true;
+            Settings.mobileInputType = InputSettings.InputType.Swipe;
+        });
         var input = InputController.current;
         Assert.IsType<SwipeInput>(input);
 
@@ -213,8 +217,7 @@ public class HudTests : GameTest
     [Fact]
     public void TutorialSwipesReportOnlyWhileTheirTutorialFlagIsSet()
     {
-        EnterHud();
-        Settings.standaloneInputType = InputSettings.InputType.TutorialSwipe;
+        EnterHud(() => Settings.standaloneInputType = InputSettings.InputType.TutorialSwipe);
         var input = InputController.current;
         Assert.IsType<TutorialSwipeInput>(input);
         var tutor = Singleton<TutorialManager>.Instance;
@@ -339,7 +342,7 @@ public class HudTests : GameTest
     [Fact]
     public void ManaTextAndStaminaBarFollowTheLocalCharacter()
     {
-        EnterHud();
+        EnterHud(() => Singleton<SettingsManager>.Instance.characterSettings.restoreStaminaPerSecond = 0);
         Me.currentMana = 2;
         Engine.Frame();
         Assert.Equal("2", Text("ManaCharges/Text"));
