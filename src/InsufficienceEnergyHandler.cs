@@ -166,6 +166,7 @@ public class InsufficienceEnergyHandler : MonoBehaviour {
         if (Singleton<NetworkingBase>.Instance.GetComponent<DataOperationsHandler>().coins >= Singleton<SettingsManager>.Instance.products.boosts["energy.pack" + Amount])
         {
             Singleton<NetworkingBase>.Instance.BeginPurchase(NetworkBase.Serialization.PurchaseType.booster, "energy.pack" + Amount, 0);
+            BoosterManager.PurchaseDone(Amount, Singleton<SettingsManager>.Instance.products.boosts["energy.pack" + Amount], "energy.pack" + Amount);
             //Restore player`s energy
             GameEnergyManager.AddEnergy(Amount);
 

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds every setting. The sheets fill it at start-up; energySettings and inputSettings are
-/// the components on its children.
+/// Holds every setting, kept across scenes. The sheets fill it at start-up; energySettings and
+/// inputSettings are the components on its children.
 /// </summary>
 public class SettingsManager : Singleton<SettingsManager>
 {
@@ -16,4 +16,9 @@ public class SettingsManager : Singleton<SettingsManager>
     public ProductsSettings products = new ProductsSettings();
     public LanguageSettings language = new LanguageSettings();
     public AISettings AISettings = new AISettings();
+
+    void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+    }
 }

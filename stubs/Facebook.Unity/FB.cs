@@ -47,6 +47,9 @@ namespace Facebook.Unity
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get; private set; }
 
+        // host-only: back to a fresh process, neither initialized nor logged in.
+        public static void HostReset() { IsInitialized = false; IsLoggedIn = false; }
+
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {
             IsInitialized = true;

@@ -21,6 +21,9 @@ namespace UnityEngine.Advertisements
 
         public static DebugLevel debugLevel { get; set; }
 
+        // host-only: back to a fresh process, not initialized.
+        public static void HostReset() { isInitialized = false; debugLevel = DebugLevel.None; hostResult = ShowResult.Finished; }
+
         public static bool isInitialized { get; private set; }
 
         public static void Initialize(string gameId)
