@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using NetworkBase;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -22,10 +23,15 @@ public abstract class GameTest : IDisposable
         GameServer.StopAll();
         server = GameServer.Start(Scenes.ServerAddress);
         GameEnergyManager.isInited = false;
+        UnityEngine.Advertisements.Advertisement.HostReset();
+        Facebook.Unity.FB.HostReset();
+        Facebook.Unity.FB.hostFriends.Clear();
         Facebook.Unity.FB.hostProfile = null;
         Facebook.Unity.FB.hostError = null;
         Facebook.Unity.FB.hostLoggedIn = false;
         DevToDev.Analytics.hostLog.Clear();
+        // A fresh run: no store yet.
+        typeof(IAPManager).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
 
     public void Dispose()

@@ -17,15 +17,6 @@ using static GameEnergyManager;
 
 public class MenuTests : GameTest
 {
-    public MenuTests()
-    {
-        Advertisement.HostReset();
-        FB.HostReset();
-        FB.hostFriends.Clear();
-        // A fresh run: no store yet.
-        typeof(IAPManager).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    }
-
     static SettingsManager Settings => SettingsManager.Instance;
 
     static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
