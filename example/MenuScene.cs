@@ -58,23 +58,7 @@ public static class MenuScene
         settings.energySettings = Scenes.Child<GameEnergySettings>(settings, "EnergySettings");
         Scenes.Add<AdsManager>("AdsManager").gameObject.AddComponent<RewardedVideoScript>();
 
-        return Scenes.Add<WebConfigLoader>("WebConfigLoader", loader =>
-        {
-            loader.serverType = ServerType.Dev;
-            loader.devCharacterConfig = url("character.csv");
-            loader.devAbilityConfig = url("ability.csv");
-            loader.devRoomConfig = url("room.csv");
-            loader.devEnergyConfig = url("energy.csv");
-            loader.devAvailableMaps = url("maps.csv");
-            loader.refills = url("refills.csv");
-            loader.avatars = url("avatars.csv");
-            loader.boosts = url("boosts.csv");
-            loader.english = url("english.csv");
-            loader.russian = url("russian.csv");
-            loader.coinsRewards = url("coins.csv");
-            loader.scoresRewards = url("scores.csv");
-            loader.AISetings = url("ai.csv");
-        });
+        return Scenes.Loader(url);
     }
 
     /// <summary>
