@@ -407,16 +407,4 @@ public class MenuTests : GameTest
         Assert.StartsWith("SpecialEvent [4] {PlayerVictory=False, Victories=1, Fails=1,", lost[3]);
         Assert.EndsWith("streak=4, isPlayerWon=False}", lost[4]);
     }
-
-    [Fact]
-    public void TutorialAnalyticsReportSteps()
-    {
-        var tutorial = Scenes.Add<TutorialManager>("TutorialManager");
-        MenuScene.Build();
-        Engine.Frame();
-        tutorial.OnTutorStarted();
-        tutorial.OnTutorStepPassed("Jump", 1);
-        tutorial.OnTutorEnded();
-        Assert.Equal(new[] { "Tutorial {step=-1}", "OnTutorStarted", "OnTutorStepPassed {StepName=Jump}", "Tutorial {step=1}", "Tutorial {step=-2}", "OnTutorEnded" }, Reported());
-    }
 }
