@@ -74,25 +74,12 @@ public static class MenuScene
     }
 
     /// <summary>
-    /// Called after Scenes.Map() and before its first frame: the map's analytics, and the checkpoints,
-    /// obstacles and special event handler that the game manager hands to them, where the map lacks them.
+    /// Called after Scenes.Map() and before its first frame: the race part of the map and its analytics.
     /// </summary>
     public static GameManager MapAnalytics()
     {
-        var game = Singleton<GameManager>.Instance;
-        if (game.checkpointHandler == null)
-        {
-            Scenes.Add<CheckPointHandler>("CheckPoints", handler => Scenes.Child<CheckPointController>(handler, "CheckPoint"));
-        }
-        if (game.obstacleHandler == null)
-        {
-            game.obstacleHandler = Scenes.Add<ObstacleHandler>("Obstacles");
-        }
-        if (game.specialEventHandler == null)
-        {
-            game.specialEventHandler = game.gameObject.AddComponent<SpecialEventHandler>();
-        }
+        RaceScene.Build();
         Scenes.Add<GameAnalyticsBehaviuor>("GameAnalytics");
-        return game;
+        return Singleton<GameManager>.Instance;
     }
 }
