@@ -20,12 +20,12 @@ public class HudTests : GameTest
     // The solo tutorial room ("Run Tutor" for one player) with its HUD, up to the race start.
     static void EnterTutorial()
     {
-        Scenes.Start();
-        RunUntil(() => Singleton<NetworkingBase>.Instance.isConnected && GameEnergyManager.isInited && Singleton<SettingsManager>.Instance.roomSettings.maxPlayers > 0);
-        var room = Singleton<SettingsManager>.Instance.roomSettings;
-        room.mapName = "Run Tutor";
-        room.maxPlayers = 1;
-        Scenes.Map();
+        EnterMap(() =>
+        {
+            var room = Singleton<SettingsManager>.Instance.roomSettings;
+            room.mapName = "Run Tutor";
+            room.maxPlayers = 1;
+        });
         HudScene.Build();
         RunUntil(() => Singleton<GameManager>.Instance.gameState == GameManager.GameState.ActiveGame);
         Engine.Frame();

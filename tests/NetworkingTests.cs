@@ -54,11 +54,7 @@ public class NetworkingTests : GameTest
     [Fact]
     public void FullRoomStartsCountdownAndLogOutLeavesRoom()
     {
-        Scenes.Start();
-        RunUntil(() => Singleton<NetworkingBase>.Instance.isConnected && GameEnergyManager.isInited && Singleton<SettingsManager>.Instance.roomSettings.maxPlayers > 0);
-        Singleton<SettingsManager>.Instance.roomSettings.maxPlayers = 2;
-        Scenes.Map();
-        RunUntil(() => Singleton<NetworkingBase>.Instance.me != null);
+        EnterMap(() => Singleton<SettingsManager>.Instance.roomSettings.maxPlayers = 2);
         Assert.Equal(GameManager.GameState.WaitingForPlayers, Singleton<GameManager>.Instance.gameState);
 
         var other = Other("Bob");
