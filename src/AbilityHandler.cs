@@ -26,6 +26,18 @@ public class AbilityHandler : MonoBehaviour
         {
             return;
         }
+        if (!view.IsHeld(nextAbility))
+        {
+            // The ability used is spent: the next use takes one that is still held.
+            foreach (AbilityType type in Enum.GetValues(typeof(AbilityType)))
+            {
+                if (view.IsHeld(type))
+                {
+                    SetNextAbility(type);
+                    break;
+                }
+            }
+        }
         if (InputController.current.IsUseAbility)
         {
             view.UseAbility(nextAbility);
@@ -47,6 +59,11 @@ public class AbilityHandler : MonoBehaviour
             return;
         }
         view.ChargeLauncher(type);
+        SetNextAbility(type);
+    }
+
+    void SetNextAbility(AbilityType type)
+    {
         nextAbility = type;
         foreach (var icon in transform.parent.GetComponentsInChildren<NextAbilityView>(true))
         {

@@ -182,6 +182,11 @@ public class AbilityView : NetworkViewBehaviour, IAbilityListContainer
         }
     }
 
+    public bool IsHeld(AbilityType type)
+    {
+        return abilities.ContainsKey((byte)type);
+    }
+
     public void RemoveListener(AbilityBehaviour ability)
     {
         abilities.Remove((byte)ability.ListenerID);

@@ -93,6 +93,7 @@ public class BlinkOrb : Missile
 
         SendStop();
         Destroy();
+        behaviour.GetCurrent().GetComponent<BlinkOrbLauncher>().OnOrbBeenDestroyed();
 
         GameLogger.WriteLog("BlinkOrb: Teleport");
     }

@@ -18,6 +18,8 @@ public class CheckPointHandler : MonoBehaviour
     private int currentCheckPoint;
     [SerializeField]
     private int spectialBotCheckPoint;
+    [SerializeField]
+    private int spectialBotLap;
 
     public List<CheckPointController> checkPoints = new List<CheckPointController>();
     public Action OnNewLapStarted;
@@ -88,8 +90,8 @@ public class CheckPointHandler : MonoBehaviour
             if (spectialBotCheckPoint >= checkPoints.Count)
             {
                 spectialBotCheckPoint = 0;
-                currentLap++;
-                if (currentLap >= laps)
+                spectialBotLap++;
+                if (spectialBotLap >= laps)
                 {
                     Singleton<NetworkingBase>.Instance.SendFinishEvent();
                     Singleton<GameManager>.Instance.specialEventHandler.OnBotFinished();

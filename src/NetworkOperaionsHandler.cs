@@ -47,6 +47,7 @@ public class NetworkOperaionsHandler : MonoBehaviour
                 }
                 break;
             case EventCode.PlayerJoined:
+                game.SetLastReceiveTime();
                 Spawn(data, -1);
                 break;
             case EventCode.PlayerLeft:
@@ -56,6 +57,7 @@ public class NetworkOperaionsHandler : MonoBehaviour
                 }
                 break;
             case EventCode.RoomReady:
+                game.SetLastReceiveTime();
                 game.HandleRoomReady();
                 break;
             case EventCode.ViewData:

@@ -151,6 +151,23 @@ public class AbilityTests : GameTest
     }
 
     [Fact]
+    public void SpentAbilityGivesWayToOneStillHeld()
+    {
+        Enter();
+        var icons = Enumerable.Range(1, 5).Select(t => new AbilityIconConfig { abilityType = (AbilityType)t, abilityIcon = new Sprite() }).ToArray();
+        var next = Scenes.Child<Image>(Scenes.Child<Transform>(me, "Canvas"), "NextAbility");
+        Scenes.Set(next.gameObject.AddComponent<NextAbilityView>(), "config", icons);
+        Char(me).abilityHandler.Charge(AbilityType.Rocket);
+        Fire<Bomb>(AbilityType.Bomb);
+        Engine.Run(5.1f);
+        Assert.Same(icons[0].abilityIcon, next.sprite);
+
+        Press(KeyCode.P);
+        Assert.Equal(AbilityType.Rocket, Find<Missile>().abilityType);
+        Assert.Equal(0, View(me).GetCurrentAbilitiesCount);
+    }
+
+    [Fact]
     public void RemoteCopyFollowsItsDataAndStop()
     {
         Enter();
@@ -321,6 +338,20 @@ public class AbilityTests : GameTest
             Assert.InRange(me.transform.position.x, 7, 10);
             Assert.Equal(ammo, View(me).GetCurrentAbilitiesCount);
             me.transform.position = Vector3.zero;
+        }
+        Assert.Empty(me.GetComponentsInChildren<AbilityLauncher>());
+    }
+
+    [Fact]
+    public void BlinkLauncherLeavesWhenBothOrbsTeleportOnImpact()
+    {
+        Enter();
+        Char(me).abilityHandler.Charge(AbilityType.BlinkOrb);
+        for (int orb = 0; orb < 2; orb++)
+        {
+            Press(KeyCode.P);
+            Enters(Find<BlinkOrb>(), bobView);
+            Engine.Frame();
         }
         Assert.Empty(me.GetComponentsInChildren<AbilityLauncher>());
     }

@@ -30,6 +30,7 @@ public abstract class GameTest : IDisposable
         Facebook.Unity.FB.hostError = null;
         Facebook.Unity.FB.hostLoggedIn = false;
         DevToDev.Analytics.hostLog.Clear();
+        UnityEngine.Purchasing.UnityPurchasing.hostPrices.Clear();
         // A fresh run: no store yet.
         typeof(IAPManager).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }

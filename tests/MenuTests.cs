@@ -230,9 +230,10 @@ public class MenuTests : GameTest
     public void StoreAndServerDataTakeOnlyPaidPurchases()
     {
         PlayerInfoKeeper.avatarId = 1;
+        UnityPurchasing.hostPrices["refill.coins100"] = "$0.99";
         var data = Started(() => Assert.Contains("RestorePurchases FAIL. Not initialized.", Log(IAPManager.Instance.RestorePurchases)));
         var iap = IAPManager.Instance;
-        Assert.All(Settings.products.refills.Values, refill => Assert.Equal("", refill.localizedPrice));
+        Assert.Equal(new[] { "$0.99", "" }, Settings.products.refills.Values.Select(refill => refill.localizedPrice));
         Assert.Contains("Not supported on this platform. Current = LinuxPlayer", Log(iap.RestorePurchases));
         Application.platform = RuntimePlatform.IPhonePlayer;
         Assert.Contains("RestorePurchases continuing: False", Log(iap.RestorePurchases));

@@ -136,6 +136,7 @@ public class RaceTests : GameTest
             Engine.Frame();
         }
         Lap(bot);
+        Assert.Equal(botFirst ? 0 : 1, CheckPoints.GetCurrentLap());
         Assert.Equal(botFirst ? 1 : 0, CheckPoints.GetCurrentCheckPoint());
         Assert.Equal(0, CheckPoints.GetCurrentSpecialBotCheckPoint());
         Engine.Frame();
@@ -277,6 +278,8 @@ public class RaceTests : GameTest
     public void SilenceDropsTheConnectionOnlyInAStartedGame(int maxPlayers, bool otherSends, bool connected)
     {
         EnterRace(maxPlayers);
+        // Alone first, for longer than the time-out.
+        Engine.Run(5.1f);
         var bob = Join("Bob", 0);
         if (!otherSends)
         {

@@ -1,7 +1,7 @@
 // Stand-in for the legacy in-app store API (namespaces UnityEngine.Purchasing, .Extension, .Security)
 // that IAPManager calls. A plain stand-in, not the real SDK. It never takes payment: every purchase it
 // starts ends in OnPurchaseFailed(PaymentDeclined), and it has no switch to make a purchase paid.
-// Prices: the stand-in store knows none, so metadata.localizedPriceString is "" for every product.
+// Prices: metadata.localizedPriceString is the host's UnityPurchasing.hostPrices entry for the id, or "".
 // storeSpecificId is the product id itself (the stand-in is no real store; IDs are accepted and kept aside).
 using System;
 using System.Collections;
@@ -67,7 +67,7 @@ namespace UnityEngine.Purchasing
 
     public class ProductMetadata
     {
-        public string localizedPriceString { get; private set; } = "";
+        public string localizedPriceString { get; internal set; } = "";
     }
 
     public class Product
@@ -75,7 +75,8 @@ namespace UnityEngine.Purchasing
         public Product(string id, ProductType type)
         {
             definition = new ProductDefinition(id, type);
-            metadata = new ProductMetadata();
+            string price;
+            metadata = new ProductMetadata { localizedPriceString = UnityPurchasing.hostPrices.TryGetValue(id, out price) ? price : "" };
             availableToPurchase = true;
         }
 
@@ -135,6 +136,9 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
+        // Host-only: the localized price string of each product id.
+        public static Dictionary<string, string> hostPrices = new Dictionary<string, string>();
+
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             if (listener == null) throw new ArgumentNullException("listener");
