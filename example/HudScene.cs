@@ -57,13 +57,24 @@ public static class HudScene
         var countdown = Scenes.Child<FinalCountdownView>(ui, "FinalCountdown");
         countdown.countdownSecondsText = Scenes.Child<Text>(countdown, "Text");
         countdown.gameObject.SetActive(false);
+        ui.finalCountDown = countdown.gameObject;
 
         var waiting = Scenes.Child<WaitForGameView>(ui, "WaitingForPlayers");
         Scenes.Set(waiting, "rotationImage", Scenes.Child<RectTransform>(waiting, "Spinner"));
         Scenes.Set(waiting, "timeoutText", Scenes.Child<Text>(waiting, "Timeout"));
+        ui.waitForGameView = waiting;
+
+        // The mobile UI, shown by the mobile inputs: the joystick and the ability, defence and sprint buttons.
+        ui.mobileUI = Scenes.Child<Transform>(ui, "MobileUI").gameObject;
+        ui.mobileUI.SetActive(false);
+        foreach (var button in new[] { ButtonsEnum.AbilityButton, ButtonsEnum.DefenceButton, ButtonsEnum.SprintButton })
+        {
+            Scenes.Child<MobileInputButton>(ui.mobileUI.transform, button.ToString()).button = button;
+        }
 
         // The pad's pivot is its lower-left corner, as Joystick's mapping expects: 300 px wide at (100, 100).
-        var joystick = Scenes.Child<Joystick>(ui, "Joystick");
+        var joystick = Scenes.Child<Joystick>(ui.mobileUI.transform, "Joystick");
+        ui.joystick = joystick.gameObject;
         var pad = Scenes.Child<Image>(joystick, "Background");
         pad.rectTransform.sizeDelta = new Vector2(300, 300);
         pad.rectTransform.pivot = Vector2.zero;

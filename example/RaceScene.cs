@@ -46,11 +46,8 @@ public static class RaceScene
 
         var ui = Singleton<IngameUIManager>.Instance;
         ui.waitingForPlayersWindow = Scenes.Child<Transform>(ui, "WaitingForPlayers").gameObject;
-        ui.finalCountDown = Scenes.Child<Transform>(ui, "FinalCountDown").gameObject;
         ui.finishPanel = Panel(ui, "FinishPanel");
         ui.spectatorPanel = Panel(ui, "Spectator");
-        ui.mobileUI = Panel(ui, "MobileUI");
-        ui.joystick = Scenes.Child<Transform>(ui.mobileUI.transform, "Joystick").gameObject;
         ui.lapText = Scenes.Child<Text>(ui, "Lap");
 
         var area = Trigger<ForceArea>(null, "ForceArea", new Vector3(25, 2, 0));

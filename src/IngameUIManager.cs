@@ -1,8 +1,10 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The in-game UI root: shows and hides its panels, and shows the lap on each new lap.
+/// The in-game UI root: shows and hides its panels, shows the lap on each new lap, counts down to the
+/// start, and shows the final countdown once the first player has finished.
 /// </summary>
 public class IngameUIManager : Singleton<IngameUIManager>
 {
@@ -13,9 +15,15 @@ public class IngameUIManager : Singleton<IngameUIManager>
     public GameObject mobileUI;
     public GameObject joystick;
     public Text lapText;
+    public WaitForGameView waitForGameView;
 
     private void Start()
     {
+        var game = Singleton<GameManager>.Instance;
+        game.OnStartCountdown += () => StartCoroutine(PreGameCountdown());
+        game.OnUserFinished += ShowFinalCountDown;
+        game.OnSomeoneFinished += player => ShowFinalCountDown();
+
         var checkPoints = Singleton<GameManager>.Instance.checkpointHandler;
         if (checkPoints != null)
         {
@@ -32,6 +40,20 @@ public class IngameUIManager : Singleton<IngameUIManager>
         }
     }
 
+    private IEnumerator PreGameCountdown()
+    {
+        if (waitForGameView == null)
+        {
+            yield break;
+        }
+        waitForGameView.StartPreGameTimeout();
+        for (int time = Singleton<SettingsManager>.Instance.roomSettings.preGameTimeoutSeconds; time >= 0; time--)
+        {
+            waitForGameView.SetTimeoutText(time);
+            yield return new WaitForSecondsRealtime(1);
+        }
+    }
+
     public void HideWaitingForPlayersWindow()
     {
         SetActive(waitingForPlayersWindow, false);
@@ -44,6 +66,11 @@ public class IngameUIManager : Singleton<IngameUIManager>
     {
         SetActive(spectatorPanel, isOn);
         Camera.main.GetComponent<SingleCamera>().isSpectator = isOn;
+    }
+
+    private void ShowFinalCountDown()
+    {
+        SetActive(finalCountDown, true);
     }
 
     public void HideFinalCountDown()

@@ -17,6 +17,17 @@ public class HudTests : GameTest
         Engine.Frame();
     }
 
+    // The map's HUD on a phone with that input, and the input that it reads.
+    static InputBehaviour EnterPhone(InputSettings.InputType type)
+    {
+        EnterHud(() =>
+        {
+            Application.isMobilePlatform = true;
+            Settings.mobileInputType = type;
+        });
+        return InputController.current;
+    }
+
     // The solo tutorial room ("Run Tutor" for one player) with its HUD, up to the race start.
     static void EnterTutorial()
     {
@@ -143,11 +154,33 @@ public class HudTests : GameTest
     }
 
     [Fact]
+    public void OnScreenButtonsUseTheAbilityAndTheUltimateAndHoldSprint()
+    {
+        var input = EnterPhone(InputSettings.InputType.Joystick);
+        AbilityPrefabs.Register();
+        Me.abilityHandler.Charge(AbilityType.Rocket);
+        var buttons = Find("MobileUI").GetComponentsInChildren<MobileInputButton>();
+        foreach (var button in buttons)
+        {
+            button.OnPointerDown(At(0, 0));
+        }
+        Engine.Frame();
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<Missile>());
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<AbilityShield>());
+        Assert.True(input.isSprint);
+        foreach (var button in buttons)
+        {
+            button.OnPointerUp(At(0, 0));
+        }
+        Assert.False(input.isSprint);
+    }
+
+    [Fact]
     public void JoystickPressesTheDominantDirectionPastTheDeadZoneAndSendsUpOnce()
     {
-        EnterHud();
+        EnterPhone(InputSettings.InputType.Joystick);
         var joystick = UnityEngine.Object.FindObjectOfType<Joystick>();
-        Func<string, bool> lit = name => Find("Joystick/" + name).gameObject.activeSelf;
+        Func<string, bool> lit = name => Find("MobileUI/Joystick/" + name).gameObject.activeSelf;
 
         // The pad spans (100, 100) to (400, 400): 10 px right of its centre is inside the dead zone.
         joystick.OnPointerDown(At(260, 250));
@@ -156,7 +189,7 @@ public class HudTests : GameTest
 
         joystick.OnDrag(At(1000, 250));
         Engine.Frame();
-        Assert.Equal(new Vector3(100, 0, 0), Find("Joystick/Background/Handle").localPosition);
+        Assert.Equal(new Vector3(100, 0, 0), Find("MobileUI/Joystick/Background/Handle").localPosition);
         Assert.True(MobileInputManager.RightButton && lit("RightClickImage"));
 
         joystick.OnDrag(At(250, 400));
@@ -175,19 +208,15 @@ public class HudTests : GameTest
 
         joystick.OnPointerUp(At(100, 250));
         Assert.False(MobileInputManager.LeftButton || lit("LeftClickImage") || lit("DownClickImage"));
-        Assert.Equal(Vector3.zero, Find("Joystick/Background/Handle").localPosition);
+        Assert.Equal(Vector3.zero, Find("MobileUI/Joystick/Background/Handle").localPosition);
     }
 
     [Fact]
     public void SwipeTakesOneDirectionPerPressPastAFifthOfTheScreenHeight()
     {
-        EnterHud(() =>
-        {
-            Application.isMobilePlatform = true;
-            Settings.mobileInputType = InputSettings.InputType.Swipe;
-        });
-        var input = InputController.current;
+        var input = EnterPhone(InputSettings.InputType.Swipe);
         Assert.IsType<SwipeInput>(input);
+        Assert.True(Find("MobileUI").gameObject.activeSelf && !Find("MobileUI/Joystick").gameObject.activeSelf);
 
         Assert.Equal("", Drag(input, 0, 214));
         Release();
@@ -395,6 +424,19 @@ public class HudTests : GameTest
         Assert.Matches("^09:0[56]$", Text("FinalCountdown/Text"));
         Engine.Run(10);
         Assert.Equal("00:00", Text("FinalCountdown/Text"));
+    }
+
+    [Fact]
+    public void StartCountdownCountsOnceASecondToGo()
+    {
+        EnterHud(() => Singleton<SettingsManager>.Instance.roomSettings.maxPlayers = 2);
+        Singleton<SettingsManager>.Instance.roomSettings.preGameTimeoutSeconds = 2;
+        Other("Bob");
+        Assert.Equal("2", Text("WaitingForPlayers/Timeout"));
+        Engine.Run(1);
+        Assert.Equal("1", Text("WaitingForPlayers/Timeout"));
+        Engine.Run(1);
+        Assert.Equal("GO!", Text("WaitingForPlayers/Timeout"));
     }
 
     [Theory]

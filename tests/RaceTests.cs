@@ -187,6 +187,7 @@ public class RaceTests : GameTest
     public void OthersArePlacedWhenTheyFinishAndAllFinishedEndsTheRace()
     {
         EnterRace(2);
+        HudScene.Build();
         Room.isStartGameTimeoutEnabled = true;
         Room.preGameTimeoutSeconds = 1;
         var bob = Join("Bob", 50);
@@ -200,6 +201,7 @@ public class RaceTests : GameTest
         Run(0.1f);
         Assert.Equal(new Vector3(40, 5, 0), copy.transform.position);
         Assert.False(copy.GetComponent<Character>().enabled);
+        Assert.True(UI.finalCountDown.activeSelf);
 
         Lap();
         Run(0.1f);
