@@ -38,8 +38,6 @@ public class BlinkOrbLauncher : AbilityLauncher
             foreach (var pair in listeners)
             {
                 (pair.Value as BlinkOrb).Teleport();
-
-                OnOrbBeenDestroyed();
                 break;
             }
             teleportActivated = false;

@@ -24,7 +24,7 @@ public class IngameUIManager : Singleton<IngameUIManager>
         game.OnUserFinished += ShowFinalCountDown;
         game.OnSomeoneFinished += player => ShowFinalCountDown();
 
-        var checkPoints = Singleton<GameManager>.Instance.checkpointHandler;
+        var checkPoints = game.checkpointHandler;
         if (checkPoints != null)
         {
             checkPoints.OnNewLapStarted += OnNewLapStarted;

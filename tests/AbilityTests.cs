@@ -26,6 +26,16 @@ public class AbilityTests : GameTest
         Engine.Frame();
     }
 
+    readonly AbilityIconConfig[] icons = Enumerable.Range(1, 5).Select(t => new AbilityIconConfig { abilityType = (AbilityType)t, abilityIcon = new Sprite() }).ToArray();
+
+    // The next-ability icon over the local player, one sprite a type.
+    Image NextIcon()
+    {
+        var next = Scenes.Child<Image>(Scenes.Child<Transform>(me, "Canvas"), "NextAbility");
+        Scenes.Set(next.gameObject.AddComponent<NextAbilityView>(), "config", icons);
+        return next;
+    }
+
     static AbilityView View(NetworkView player) => player.GetComponentsInChildren<AbilityView>()[0];
 
     static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
@@ -95,9 +105,7 @@ public class AbilityTests : GameTest
         Enter();
         var point = AbilityPrefabs.SpawnPoints(new Vector3(3, 0, 0)).GetComponentsInChildren<AbilitySpawnPoint>()[0];
         var icon = point.transform.Find("Icon").gameObject;
-        var icons = Enumerable.Range(1, 5).Select(t => new AbilityIconConfig { abilityType = (AbilityType)t, abilityIcon = new Sprite() }).ToArray();
-        var next = Scenes.Child<Image>(Scenes.Child<Transform>(me, "Canvas"), "NextAbility").gameObject.AddComponent<NextAbilityView>();
-        Scenes.Set(next, "config", icons);
+        var next = NextIcon();
         Engine.Frame();
 
         Enters(point, bobView);
@@ -119,7 +127,7 @@ public class AbilityTests : GameTest
         var type = me.GetComponentsInChildren<AbilityLauncher>()[0].abilityType;
         Assert.NotEqual(AbilityType.None, type);
         Assert.Equal(type.ToString(), Find<TextMesh>().text);
-        Assert.Same(icons.Single(i => i.abilityType == type).abilityIcon, next.GetComponent<Image>().sprite);
+        Assert.Same(icons.Single(i => i.abilityType == type).abilityIcon, next.sprite);
 
         Engine.Run(point.respawnTime + 0.1f);
         Enters(point, me);
@@ -154,9 +162,7 @@ public class AbilityTests : GameTest
     public void SpentAbilityGivesWayToOneStillHeld()
     {
         Enter();
-        var icons = Enumerable.Range(1, 5).Select(t => new AbilityIconConfig { abilityType = (AbilityType)t, abilityIcon = new Sprite() }).ToArray();
-        var next = Scenes.Child<Image>(Scenes.Child<Transform>(me, "Canvas"), "NextAbility");
-        Scenes.Set(next.gameObject.AddComponent<NextAbilityView>(), "config", icons);
+        var next = NextIcon();
         Char(me).abilityHandler.Charge(AbilityType.Rocket);
         Fire<Bomb>(AbilityType.Bomb);
         Engine.Run(5.1f);
