@@ -184,7 +184,8 @@ public class AbilityView : NetworkViewBehaviour, IAbilityListContainer
 
     public bool IsHeld(AbilityType type)
     {
-        return abilities.ContainsKey((byte)type);
+        AbilityBehaviour ability;
+        return abilities.TryGetValue((byte)type, out ability) && ((ability as AbilityLauncher).GetCurrentAmmo > 0 || type == AbilityType.BlinkOrb);
     }
 
     public void RemoveListener(AbilityBehaviour ability)

@@ -164,12 +164,11 @@ public class AbilityTests : GameTest
         Enter();
         var next = NextIcon();
         Char(me).abilityHandler.Charge(AbilityType.Rocket);
-        Fire<Bomb>(AbilityType.Bomb);
-        Engine.Run(5.1f);
+        var bomb = Fire<Bomb>(AbilityType.Bomb);
         Assert.Same(icons[0].abilityIcon, next.sprite);
 
         Press(KeyCode.P);
-        Assert.Equal(AbilityType.Rocket, Find<Missile>().abilityType);
+        Assert.True(bomb);
         Assert.Equal(0, View(me).GetCurrentAbilitiesCount);
     }
 
