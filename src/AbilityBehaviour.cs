@@ -71,6 +71,7 @@ public class AbilityBehaviour : MonoBehaviour
     public virtual void Destroy()
     {
         behaviour.RemoveListener(this);
+        enabled = false;
         Destroy(gameObject);
     }
 

@@ -133,6 +133,11 @@ public class AbilityLighting : Missile
                     new Dictionary<byte, object> { { NetParam.PARAM_1, target.UserId }, { NetParam.ACTION_EVENT_TYPE, ActionType.HitShield } });
             }
         }
+        else
+        {
+            Singleton<NetworkingBase>.Instance.SendAbilityStop(abilityType, (byte)ListenerID,
+                new Dictionary<byte, object> { { NetParam.PARAM_1, target.UserId }, { NetParam.ACTION_EVENT_TYPE, ActionType.Miss } });
+        }
 
         // The strike lingers for timer seconds before being destroyed.
         yield return new WaitForSeconds(timer);
@@ -148,7 +153,10 @@ public class AbilityLighting : Missile
         switch (action)
         {
             case ActionType.Targeting:
-                Camera.main.transform.Find("CameraEffects/storm_cam_FX").gameObject.SetActive(true);
+                if (System.Convert.ToInt32(parameters[NetParam.PARAM_1]) == Singleton<NetworkingBase>.Instance.me.id)
+                {
+                    Camera.main.transform.Find("CameraEffects/storm_cam_FX").gameObject.SetActive(true);
+                }
                 break;
             case ActionType.Attack:
                 transform.Find("Attack").gameObject.SetActive(true);
@@ -193,6 +201,7 @@ public class AbilityLighting : Missile
     {
         Targeting,
         Attack,
-        HitShield
+        HitShield,
+        Miss
     }
 }

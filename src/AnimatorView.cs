@@ -89,7 +89,7 @@ public class AnimatorView : NetworkViewBehaviour
         {
             var parameterValue = GetParameterValue(animator.GetParameter(i));
 
-            if (!parameterValue.Equals(lastSendedData[(byte)i]))
+            if (!lastSendedData.ContainsKey((byte)i) || !parameterValue.Equals(lastSendedData[(byte)i]))
             {
                 values.Add((byte)i, parameterValue);
                 lastSendedData[(byte)i] = parameterValue;

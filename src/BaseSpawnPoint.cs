@@ -57,7 +57,10 @@ public class BaseSpawnPoint : MonoBehaviour
     protected virtual void DisableObject()
     {
         trigger.enabled = false;
-        sprite.enabled = false;
+        if (sprite != null)
+        {
+            sprite.enabled = false;
+        }
 
         foreach (GameObject child in childs)
         {
@@ -68,7 +71,10 @@ public class BaseSpawnPoint : MonoBehaviour
     public virtual void EnableObject()
     {
         trigger.enabled = true;
-        sprite.enabled = true;
+        if (sprite != null)
+        {
+            sprite.enabled = true;
+        }
 
         foreach (GameObject child in childs)
         {

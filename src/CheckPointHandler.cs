@@ -142,7 +142,7 @@ public class CheckPointHandler : MonoBehaviour
         }
         else
         {
-            currentCheckPoint = myCheckPointIndex + 1;
+            currentCheckPoint = (myCheckPointIndex + 1) % checkPoints.Count;
         }
     }
 
@@ -178,7 +178,7 @@ public class CheckPointHandler : MonoBehaviour
         }
         else
         {
-            resultPoint = myCheckPointIndex + 1;
+            resultPoint = (myCheckPointIndex + 1) % checkPoints.Count;
         }
 
         return resultPoint;

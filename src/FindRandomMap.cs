@@ -6,6 +6,7 @@ using UnityEngine.SceneManagement;
 
 public class FindRandomMap : MonoBehaviour {
     public void OnButtonPressed() {
+        NetworkingBase.Instance.OnFindRoomResponse -= OnFindRoomResponse;
         NetworkingBase.Instance.OnFindRoomResponse += OnFindRoomResponse;
         NetworkingBase.Instance.SendFindRoom(SettingsManager.Instance.roomSettings.mapsPool);
     }

@@ -25,9 +25,11 @@ public class FindServer : MonoBehaviour {
     }
 
     private void Update() {
-        if (ping != null && ping.time != -1 && ping.isDone) {
-            serversPings.Add(ping.ip, ping.time);
-            serverAdress = ping.ip;
+        if (ping != null && ping.isDone) {
+            if (ping.time != -1) {
+                serversPings.Add(ping.ip, ping.time);
+                serverAdress = ping.ip;
+            }
             currentPingAdressId++;
 
             if (currentPingAdressId < serverAdresses.Count) {
@@ -51,6 +53,10 @@ public class FindServer : MonoBehaviour {
 
         if (PlayerInfoKeeper.serverAdress != string.Empty) {
             init.OnServerFound.Invoke();
+        } else if (!string.IsNullOrEmpty(w.error) || serverAdresses.Count == 0) {
+            GameLogger.WriteLog("Server list not loaded: " + w.error);
+            yield return null;
+            StartCoroutine(DownloadAdresses());
         } else {
             serverAdresses[currentPingAdressId] = serverAdresses[currentPingAdressId].Trim();
             ping = new Ping(serverAdresses[currentPingAdressId]);

@@ -97,7 +97,7 @@ public static class GameEnergyManager
     {
         if (currentEnergy < Singleton<SettingsManager>.Instance.energySettings.maxEnergy)
         {
-            PlayerInfoKeeper.fullEnergyRestoreTime -= new TimeSpan(0, 0, 0, Singleton<SettingsManager>.Instance.energySettings.restoreEnergyTime * Singleton<SettingsManager>.Instance.energySettings.restoryEnergyPerAdShow);
+            AddEnergy(Singleton<SettingsManager>.Instance.energySettings.restoryEnergyPerAdShow);
         }
         else
         {
@@ -122,7 +122,7 @@ public static class GameEnergyManager
         else
         {
             PlayerInfoKeeper.additionalEnergyPoints = 0;
-            PlayerInfoKeeper.fullEnergyRestoreTime += new TimeSpan(0, 0, 0, Singleton<SettingsManager>.Instance.energySettings.restoreEnergyTime * Singleton<SettingsManager>.Instance.energySettings.runCost);
+            PlayerInfoKeeper.fullEnergyRestoreTime += new TimeSpan(0, 0, 0, Singleton<SettingsManager>.Instance.energySettings.restoreEnergyTime * Math.Min(Singleton<SettingsManager>.Instance.energySettings.runCost, Singleton<SettingsManager>.Instance.energySettings.maxEnergy - currentCharge));
         }
     }
 

@@ -62,6 +62,7 @@ public class InsufficienceEnergyHandler : MonoBehaviour {
 
     public void WatchAddToRefillEnergy()
     {
+        Singleton<NetworkingBase>.Instance.OnTransactionPauseStarted -= ShowAd;
         Singleton<NetworkingBase>.Instance.OnTransactionPauseStarted += ShowAd;
         Singleton<NetworkingBase>.Instance.SendStartTransactionPause();
     }

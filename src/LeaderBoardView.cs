@@ -16,12 +16,12 @@ public class LeaderBoardView : MonoBehaviour
     [SerializeField] private List<GameObject> players = new List<GameObject>();
 
     /// <summary>
-    /// UsersHandler registers itself in its own Start, so this yields one frame when the handler is
-    /// not set yet before subscribing.
+    /// UsersHandler registers itself in its own Start, so this yields frames until the handler is
+    /// set before subscribing.
     /// </summary>
     private IEnumerator Start()
     {
-        if (Singleton<GameManager>.Instance.usersHandler == null)
+        while (Singleton<GameManager>.Instance.usersHandler == null)
         {
             yield return null;
         }
@@ -88,7 +88,7 @@ public class LeaderBoardView : MonoBehaviour
 
         var currentPlayers = Singleton<GameManager>.Instance.usersHandler.usersLeaderBoard.Count;
         // For example, 3 entries with a maxPlayers of 4 show "3 / 4".
-        var maxPlayers = PlayerInfoKeeper.tutorial == true ? Singleton<SettingsManager>.Instance.roomSettings.maxPlayers : 1;
+        var maxPlayers = PlayerInfoKeeper.tutorial == true ? 1 : Singleton<SettingsManager>.Instance.roomSettings.maxPlayers;
 
         var text = string.Format("{0} / {1}", currentPlayers, maxPlayers);
 

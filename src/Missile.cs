@@ -56,7 +56,7 @@ public class Missile : AbilityBehaviour
             if (transform.right.x < 0)
             {
                 model.localRotation = Quaternion.Euler(90, 0, 0);
-                model.localScale = new Vector3(-model.localScale.x, model.localScale.y, model.localScale.z);
+                model.localScale = new Vector3(-Mathf.Abs(model.localScale.x), model.localScale.y, model.localScale.z);
             }
         }
     }
@@ -117,6 +117,7 @@ public class Missile : AbilityBehaviour
         }
 
         behaviour.RemoveListener(this);
+        enabled = false;
         Destroy(gameObject);
     }
 

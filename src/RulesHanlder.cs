@@ -5,7 +5,7 @@ public class RulesHanlder : MonoBehaviour {
     private SingleCamera mainCamera;
 
     private IEnumerator Start() {
-        if (GameManager.Instance.usersHandler == null) {
+        while (GameManager.Instance.usersHandler == null) {
             yield return null;
         }
 

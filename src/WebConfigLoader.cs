@@ -558,11 +558,10 @@ public class WebConfigLoader : MonoBehaviour
 						var val = arr[1];
 						if (val.Length > 0)
 						{
-							// Drops the last character of the value, the line end left by
-							// splitting on '\n' alone. For example, "speed,5.0\r" gives key
-							// "speed" and value "5.0". A one-character value ends up empty and the
-							// row is skipped.
-							val = val.Remove(val.Length - 1, 1);
+							// Drops the line end left by splitting on '\n' alone. For example,
+							// "speed,5.0\r" gives key "speed" and value "5.0". A value cell that
+							// holds only the line end ends up empty and the row is skipped.
+							val = val.TrimEnd('\r');
 							if (val.Length > 0)
 							{
 								// Keys must be unique within a sheet, since Add throws on a
@@ -620,7 +619,7 @@ public class WebConfigLoader : MonoBehaviour
 						var val = arr[1];
 						if (val.Length > 0)
 						{
-							val = val.Remove(val.Length - 1, 1);
+							val = val.TrimEnd('\r');
 							if (val.Length > 0)
 							{
 								config[currentkey].Add(key, val);

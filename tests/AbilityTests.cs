@@ -72,7 +72,7 @@ public class AbilityTests : GameTest
         Engine.Frame();
     }
 
-    static Dictionary<byte, object> At(float x) => new Dictionary<byte, object> { { 0, new Vector3(x, 1, 0).ToArray() }, { 1, Quaternion.identity.ToArray() } };
+    static Dictionary<byte, object> At(float x, float turn = 0) => new Dictionary<byte, object> { { 0, new Vector3(x, 1, 0).ToArray() }, { 1, Quaternion.Euler(0, turn, 0).ToArray() } };
 
     // A shield that Bob's client announced.
     AbilityShield BobShield()
@@ -103,7 +103,13 @@ public class AbilityTests : GameTest
     public void PickUpChargesTheLocalPlayerAndRerolls()
     {
         Enter();
-        var point = AbilityPrefabs.SpawnPoints(new Vector3(3, 0, 0)).GetComponentsInChildren<AbilitySpawnPoint>()[0];
+        var spawn = AbilityPrefabs.SpawnPoints(new Vector3(3, 0, 0));
+        var point = spawn.GetComponentsInChildren<AbilitySpawnPoint>()[0];
+        // A point without a sprite, as Start allows.
+        spawn.gameObject.SetActive(false);
+        Object.Destroy(point.GetComponent<SpriteRenderer>());
+        Engine.Frame();
+        spawn.gameObject.SetActive(true);
         var icon = point.transform.Find("Icon").gameObject;
         var next = NextIcon();
         Engine.Frame();
@@ -196,6 +202,11 @@ public class AbilityTests : GameTest
         BobSends(OperationCode.AbilityStop, AbilityType.Rocket, 8, D(NetParam.PARAM_1, me.id));
         Assert.True(KnockedOut(me));
         Assert.Equal(AbilityType.Rocket, received);
+
+        // A copy that starts facing left stays mirrored once its rotation is checked again.
+        BobSends(OperationCode.AbilityStart, AbilityType.Rocket, 9, D(9, At(5, 180)));
+        Engine.Run(0.2f);
+        Assert.True(Find<Missile>().transform.Find(GameTags.MODEL).localScale.x < 0);
     }
 
     [Fact]
@@ -388,6 +399,7 @@ public class AbilityTests : GameTest
     [InlineData("")]
     [InlineData("shield")]
     [InlineData("bot")]
+    [InlineData("miss")]
     public void LightningStrikesFirstOtherPlayer(string guard)
     {
         Enter();
@@ -396,6 +408,7 @@ public class AbilityTests : GameTest
             BobShield();
         }
         Char(bobView).isSpecialBot = guard == "bot";
+        bobView.GetComponent<Collider>().enabled = guard != "miss";
         bobView.gameObject.AddComponent<SpecialCollisionTrigger>();
         var strike = Fire<AbilityLighting>(AbilityType.Lightning);
         Engine.Run(0.2f);
@@ -404,9 +417,9 @@ public class AbilityTests : GameTest
         Assert.Null(BobGotLast(EventCode.AbilityStop));
 
         Engine.Run(1);
-        string action = guard == "shield" ? "HitShield" : "Attack";
+        string action = guard == "shield" ? "HitShield" : guard == "miss" ? "Miss" : "Attack";
         Assert.Equal(action, BobGotLast(EventCode.AbilityStop)[NetParam.ACTION_EVENT_TYPE].ToString());
-        Assert.True(strike.transform.Find(action).gameObject.activeSelf);
+        Assert.True(guard == "miss" || strike.transform.Find(action).gameObject.activeSelf);
         Assert.Equal(guard == "bot", KnockedOut(bobView));
         Assert.False(KnockedOut(me));
     }
@@ -421,7 +434,7 @@ public class AbilityTests : GameTest
         var strike = D(NetParam.PARAM_1, targetsMe ? me.id : 99);
         strike[NetParam.ACTION_EVENT_TYPE] = 0;
         BobSends(OperationCode.AbilityAction, AbilityType.Lightning, 5, strike);
-        Assert.True(Camera.main.transform.Find("CameraEffects/storm_cam_FX").gameObject.activeSelf);
+        Assert.Equal(targetsMe, Camera.main.transform.Find("CameraEffects/storm_cam_FX").gameObject.activeSelf);
         strike[NetParam.ACTION_EVENT_TYPE] = 1;
         BobSends(OperationCode.AbilityStop, AbilityType.Lightning, 5, strike);
         Assert.Equal(targetsMe, KnockedOut(me));

@@ -88,7 +88,8 @@ public class MenuTests : GameTest
         var languages = Settings.language.languages;
         Assert.Equal(new[] { "russian" }, languages.Keys);
 
-        File.Copy(Path.Combine(Scenes.ConfigFolder, "english.csv"), english);
+        // A third column is dropped, and the value keeps its last character.
+        File.WriteAllText(english, "play,Play,button\r\n");
         RunUntil(() => languages.ContainsKey("english"));
         Assert.Equal("Play", languages["english"]["play"]);
     }
@@ -96,6 +97,11 @@ public class MenuTests : GameTest
     static Dictionary<string, int> SearchServer(params string[] addresses)
     {
         var networking = MenuScene.ServerSearch(addresses);
+        // The list cannot be downloaded at first: the search waits for it.
+        var list = new Uri(Field<string>(Find<FindServer>(), "serversAdressesURL")).LocalPath;
+        File.Move(list, list + ".late");
+        Engine.Run(0.1f);
+        File.Move(list + ".late", list);
         RunUntil(() => networking.isConnected);
         return Field<Dictionary<string, int>>(Find<FindServer>(), "serversPings");
     }
@@ -104,7 +110,7 @@ public class MenuTests : GameTest
     public void ServerSearchKeepsTheFastestPing()
     {
         GameServer.Start("localhost");
-        var pings = SearchServer(" 127.0.0.1", "localhost");
+        var pings = SearchServer(" 127.0.0.1", "unreachable.invalid", "localhost");
         Assert.Equal(new[] { "127.0.0.1", "localhost" }, pings.Keys);
         Assert.Equal(pings.Values.Min(), pings[PlayerInfoKeeper.serverAdress]);
     }
@@ -113,7 +119,7 @@ public class MenuTests : GameTest
     public void StoredServerSkipsThePings()
     {
         PlayerInfoKeeper.serverAdress = Scenes.ServerAddress;
-        // No ping to it answers: pinging would never end.
+        // No ping to it answers: pinging would find no server.
         Assert.Empty(SearchServer("192.0.2.1"));
         Assert.Equal(Scenes.ServerAddress, PlayerInfoKeeper.serverAdress);
     }
@@ -138,6 +144,9 @@ public class MenuTests : GameTest
         AdsManager.Instance.ShowAd();
         DecreaseEnergy();
         Assert.Equal(7, currentEnergy);
+        Settings.energySettings.runCost = 4;
+        DecreaseEnergy();
+        Assert.Equal(3, currentEnergy);
     }
 
     [Fact]
@@ -301,6 +310,8 @@ public class MenuTests : GameTest
         }
         MenuScene.Build();
         Find<FindRandomMap>().OnButtonPressed();
+        Find<FindRandomMap>().OnButtonPressed();
+        Assert.Single(NetworkingBase.Instance.OnFindRoomResponse.GetInvocationList());
         RunUntil(() => SceneManager.GetActiveScene().name != "");
 
         bool found = roomOnServer && !botEvent;

@@ -149,7 +149,7 @@ public class RaceTests : GameTest
     [InlineData(8, 0)]
     [InlineData(12, 1)]
     [InlineData(28, 2)]
-    [InlineData(35, 3)]
+    [InlineData(35, 0)]
     public void CurrentCheckPointFollowsThePosition(float x, int expected)
     {
         EnterRace();
