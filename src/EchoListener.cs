@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class EchoListener : MonoBehaviour
 {
-	private float latEchoReceiveTime;
+	private float lastEchoReceiveTime;
 	private float currentTime;
 
 	private float disconnectionTimeout = 10;
@@ -15,7 +15,7 @@ public class EchoListener : MonoBehaviour
 
 	void Update()
 	{
-		if (currentTime > latEchoReceiveTime + disconnectionTimeout)
+		if (currentTime > lastEchoReceiveTime + disconnectionTimeout)
 		{
 			if (Singleton<NetworkingBase>.Instance != null)
 			{
@@ -28,7 +28,7 @@ public class EchoListener : MonoBehaviour
 
 	void OnEchoReceived()
 	{
-		latEchoReceiveTime = currentTime;
+		lastEchoReceiveTime = currentTime;
 	}
 
 	void OnDestroy()

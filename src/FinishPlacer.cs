@@ -53,8 +53,8 @@ public class FinishPlacer : MonoBehaviour {
                 }
 
                 if (this.usersModels.ContainsKey(info.UserId)) {
-                    var models = this.usersModels[info.UserId].Find("ModelView").GetChild(0);
-                    var modelAnimator = models.GetComponent<Animator>();
+                    var model = this.usersModels[info.UserId].Find("ModelView").GetChild(0);
+                    var modelAnimator = model.GetComponent<Animator>();
 
                     if (info.position == 1) {
                         modelAnimator.SetBool("Victory", true);

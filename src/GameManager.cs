@@ -88,11 +88,9 @@ public class GameManager : Singleton<GameManager> {
 
             if (PlayerInfoKeeper.tutorial) {
                 var ambient = this.transform.Find("Sound");
-                SoundController controllerGoWithed;
-                var controller = ambient.Find("GameStart");
-                controllerGoWithed = controller.GetComponent<SoundController>();
+                var soundController = ambient.Find("GameStart").GetComponent<SoundController>();
 
-                controllerGoWithed.Play(false);
+                soundController.Play(false);
             }
 
             if (OnStartCountdown != null) {
@@ -213,12 +211,9 @@ public class GameManager : Singleton<GameManager> {
 	private void PlayFinishSound()
 	{
 		var ambient = this.transform.Find("Sound");
-		SoundController controllerGoWithed;
-		var controller = ambient.Find("GameEnd");
-        
-        controllerGoWithed = controller.GetComponent<SoundController>();
+		var soundController = ambient.Find("GameEnd").GetComponent<SoundController>();
 
-        if (controllerGoWithed != null)
-            controllerGoWithed.Play(false);
+        if (soundController != null)
+            soundController.Play(false);
 	}
 }

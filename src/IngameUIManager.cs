@@ -24,19 +24,19 @@ public class IngameUIManager : Singleton<IngameUIManager>
         game.OnUserFinished += ShowFinalCountDown;
         game.OnSomeoneFinished += player => ShowFinalCountDown();
 
-        var checkPoints = game.checkpointHandler;
-        if (checkPoints != null)
+        var checkpointHandler = game.checkpointHandler;
+        if (checkpointHandler != null)
         {
-            checkPoints.OnNewLapStarted += OnNewLapStarted;
+            checkpointHandler.OnNewLapStarted += OnNewLapStarted;
         }
     }
 
     private void OnNewLapStarted()
     {
-        var checkPoints = Singleton<GameManager>.Instance.checkpointHandler;
+        var checkpointHandler = Singleton<GameManager>.Instance.checkpointHandler;
         if (lapText != null)
         {
-            lapText.text = (checkPoints.GetCurrentLap() + 1) + "/" + checkPoints.GetTotalLaps();
+            lapText.text = (checkpointHandler.GetCurrentLap() + 1) + "/" + checkpointHandler.GetTotalLaps();
         }
     }
 

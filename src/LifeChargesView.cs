@@ -17,10 +17,10 @@ public class LifeChargesView : MonoBehaviour
     private void Start()
     {
         UILocalScale = Singleton<IngameUIManager>.Instance.GetComponent<RectTransform>().localScale.x;
-        var rect = LifeCharges.GetComponent<HorizontalLayoutGroup>();
+        var layout = LifeCharges.GetComponent<HorizontalLayoutGroup>();
         // The spacing is divided by the UI scale while heart sizes are multiplied by it. For
         // example, a spacing of 10 at scale 0.5 becomes 20.
-        rect.spacing = rect.spacing / UILocalScale;
+        layout.spacing = layout.spacing / UILocalScale;
 
         SetLifes(Singleton<SettingsManager>.Instance.characterSettings.lifeCount);
     }

@@ -63,12 +63,12 @@ public class NetworkOperaionsHandler : MonoBehaviour
             case EventCode.ViewData:
                 if (player != null)
                 {
-                    var view = (Dictionary<byte, object>)data[(byte)ParameterCode.data];
+                    var viewData = (Dictionary<byte, object>)data[(byte)ParameterCode.data];
                     game.SetLastReceiveTime();
-                    player.ReceiveData(view);
-                    if (view.ContainsKey(16))
+                    player.ReceiveData(viewData);
+                    if (viewData.ContainsKey(16))
                     {
-                        game.usersHandler.UpdateLeaderboard((int)userId, Convert.ToInt32(view[16]));
+                        game.usersHandler.UpdateLeaderboard((int)userId, Convert.ToInt32(viewData[16]));
                     }
                 }
                 break;

@@ -22,8 +22,7 @@ public class RulesHanlder : MonoBehaviour {
             return;
         }
 
-        var result = GameManager.Instance.usersHandler.usersLeaderBoard;
-        if (result.Count == 1) {
+        if (GameManager.Instance.usersHandler.usersLeaderBoard.Count == 1) {
             NetworkingBase.Instance.SendFinishEvent();
         }
     }
@@ -62,11 +61,11 @@ public class RulesHanlder : MonoBehaviour {
             return;
         }
 
-        var score = true;
+        var allDisqualified = true;
         var leaderboard = GameManager.Instance.usersHandler.usersLeaderBoard;
         
         foreach (var item in leaderboard) {
-            score &= item.IsPlayerDisqualified;
+            allDisqualified &= item.IsPlayerDisqualified;
         }
 
         var canUserFinish = false;
@@ -77,11 +76,11 @@ public class RulesHanlder : MonoBehaviour {
             canUserFinish = true;
         }
 
-        if (score && canUserFinish) {
+        if (allDisqualified && canUserFinish) {
             InstantFinishGame();
         }
 
-        if (score && !canUserFinish) {
+        if (allDisqualified && !canUserFinish) {
             NetworkingBase.Instance.SendCheckPointEvent();
         }
     }

@@ -173,23 +173,21 @@ public class UsersHandler : MonoBehaviour
 	/// </summary>
 	public void SortLeaderBoard()
 	{
-		var newLeaderboard = usersLeaderBoard;
-
-		for (int i = 0; i < newLeaderboard.Count; i++)
+		for (int i = 0; i < usersLeaderBoard.Count; i++)
 		{
-			for (int j = 0; j < newLeaderboard.Count - 1; j++)
+			for (int j = 0; j < usersLeaderBoard.Count - 1; j++)
 			{
-				if((newLeaderboard[j].UserDistance < newLeaderboard[j + 1].UserDistance) && (newLeaderboard[j + 1].IsPlayerDisqualified == false))
+				if((usersLeaderBoard[j].UserDistance < usersLeaderBoard[j + 1].UserDistance) && (usersLeaderBoard[j + 1].IsPlayerDisqualified == false))
 				{
-					var user = newLeaderboard[j + 1];
-					newLeaderboard[j + 1] = newLeaderboard[j];
-					newLeaderboard[j] = user;
+					var user = usersLeaderBoard[j + 1];
+					usersLeaderBoard[j + 1] = usersLeaderBoard[j];
+					usersLeaderBoard[j] = user;
 				}
 			}
 		}
 
 		int pos = 1;
-		foreach (var user in newLeaderboard)
+		foreach (var user in usersLeaderBoard)
 		{
 			user.position = pos;
 			pos++;

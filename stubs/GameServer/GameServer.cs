@@ -263,7 +263,7 @@ public class GameServer
         {
             { (byte)ParameterCode.userId, peer.id },
             { (byte)ParameterCode.roomId, room.id },
-            { (byte)ParameterCode.players, room.players.Select(other => (object)PlayerData(other)).ToList() }
+            { (byte)ParameterCode.players, room.players.Select(player => (object)PlayerData(player)).ToList() }
         });
         foreach (var other in room.players.Where(other => other != peer))
         {
@@ -271,9 +271,9 @@ public class GameServer
         }
         if (room.players.Count == room.maxPlayers)
         {
-            foreach (var other in room.players)
+            foreach (var player in room.players)
             {
-                other.Push(EventCode.RoomReady, new Dictionary<byte, object>());
+                player.Push(EventCode.RoomReady, new Dictionary<byte, object>());
             }
         }
     }
@@ -339,14 +339,14 @@ public class GameServer
 
     void CheckAllFinished(Room room)
     {
-        if (room.isOver || room.finished.Count == 0 || room.players.Any(other => !room.finished.Contains(other.id)))
+        if (room.isOver || room.finished.Count == 0 || room.players.Any(player => !room.finished.Contains(player.id)))
         {
             return;
         }
-        var order = room.finished.Where(id => room.players.Any(other => other.id == id)).Select(id => (object)id).ToList();
-        foreach (var other in room.players)
+        var order = room.finished.Where(id => room.players.Any(player => player.id == id)).Select(id => (object)id).ToList();
+        foreach (var player in room.players)
         {
-            other.Push(EventCode.AllUsersFinished, new Dictionary<byte, object> { { (byte)ParameterCode.finishOrder, order } });
+            player.Push(EventCode.AllUsersFinished, new Dictionary<byte, object> { { (byte)ParameterCode.finishOrder, order } });
         }
         room.isOver = true;
     }
