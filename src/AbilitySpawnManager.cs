@@ -49,7 +49,7 @@ public class AbilitySpawnManager : MonoBehaviour {
             abilitySpawnFrequency[randomIndex] += Random.Range(1, 10);
         }
 
-        spawnPoint.Init((AbilityType)(byte)randomIndex, this);
+        spawnPoint.Init((AbilityType)randomIndex, this);
     }
 
     void InitAbilitySpawnPoints()

@@ -13,12 +13,8 @@ public class BaseSpawnPoint : MonoBehaviour
     {
         trigger = GetComponent<BoxCollider>();
 
-        SpriteRenderer spriteRenderer = transform.GetComponent<SpriteRenderer>();
+        sprite = transform.GetComponent<SpriteRenderer>();
 
-        if (spriteRenderer != null)
-        {
-            sprite = spriteRenderer;
-        }
         foreach (Transform child in transform)
         {
             if ((child != null) && (child.name != "Sound"))
@@ -36,7 +32,7 @@ public class BaseSpawnPoint : MonoBehaviour
         {
             Character character = otherGameObject.GetComponent<Character>();
 
-            if ((bool)character)
+            if (character)
             {
                 OnMyCharEntered(otherGameObject.GetComponent<Character>());
             }

@@ -48,8 +48,7 @@ public class FindServer : MonoBehaviour {
     private IEnumerator DownloadAdresses() {
         WWW w = new WWW(serversAdressesURL);
         yield return w;
-        string longStringFromFile = w.text;
-        serverAdresses = new List<string>(longStringFromFile.Split(new[] { "\r", "\n" }, System.StringSplitOptions.RemoveEmptyEntries));
+        serverAdresses = new List<string>(w.text.Split(new[] { "\r", "\n" }, System.StringSplitOptions.RemoveEmptyEntries));
 
         if (PlayerInfoKeeper.serverAdress != string.Empty) {
             init.OnServerFound.Invoke();

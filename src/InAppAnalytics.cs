@@ -22,7 +22,7 @@ public class InAppAnalytics : MonoBehaviour
 
     void OnBoosterBought(int amount, int price, string name)
     {
-        Analytics.InAppPurchase(name.ToString(), "Booster", amount, price, "Coins");
+        Analytics.InAppPurchase(name, "Booster", amount, price, "Coins");
     }
 
     void OnShopBuy (int price, string name, string type)

@@ -123,8 +123,7 @@ public class Missile : AbilityBehaviour
 
     public override object GetData()
     {
-        object transformData = GetComponent<TransformView>().GetData();
-        return transformData;
+        return GetComponent<TransformView>().GetData();
     }
 
     public override void ReceiveData(object data)
@@ -134,8 +133,7 @@ public class Missile : AbilityBehaviour
             model.gameObject.SetActive(true);
         }
 
-        object transformData = (object)data;
-        GetComponent<TransformView>().ReceiveData(transformData);
+        GetComponent<TransformView>().ReceiveData(data);
     }
 
     protected virtual void OnTriggerEnter(Collider other)

@@ -424,8 +424,7 @@ public class HudTests : GameTest
     public void FinalCountdownShowsSecondsAndHundredthsDownToZero()
     {
         EnterHud();
-        var view = Find("FinalCountdown").gameObject;
-        view.SetActive(true);
+        Find("FinalCountdown").gameObject.SetActive(true);
         Engine.Frame();
         Assert.Equal("10:00", Text("FinalCountdown/Text"));
         Engine.Run(0.94f);
