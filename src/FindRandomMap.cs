@@ -18,7 +18,7 @@ public class FindRandomMap : MonoBehaviour {
     }
 
     private void OnFindRoomResponse(Dictionary<byte, object> rawData) {
-        Dictionary<byte, object> fields = rawData[10] as Dictionary<byte, object>;
+        Dictionary<byte, object> fields = rawData[(byte)NetworkBase.ParameterCode.room] as Dictionary<byte, object>;
 
         if (SettingsManager.Instance.gameModeSettings.gameMod == GameMode.BotEvent) {
             string scene = SettingsManager.Instance.gameModeSettings.CurrentSpecialEventInfo.mapName;
@@ -36,9 +36,9 @@ public class FindRandomMap : MonoBehaviour {
 
             SceneLoader.LoadScene(randomScene);
         } else {
-            string mapName = fields[6] as string;
-            int roomId = Convert.ToInt32(fields[9]);
-            int maxPlayers = Convert.ToInt32(fields[5]);
+            string mapName = fields[(byte)NetworkBase.ParameterCode.mapName] as string;
+            int roomId = Convert.ToInt32(fields[(byte)NetworkBase.ParameterCode.roomId]);
+            int maxPlayers = Convert.ToInt32(fields[(byte)NetworkBase.ParameterCode.maxPlayers]);
 
             SettingsManager.Instance.roomSettings.mapName = mapName;
             SettingsManager.Instance.roomSettings.maxPlayers = maxPlayers;
