@@ -116,9 +116,7 @@ public class Missile : AbilityBehaviour
             Destroy(trail.gameObject, trail.GetComponent<ParticleSystem>().main.duration);
         }
 
-        behaviour.RemoveListener(this);
-        enabled = false;
-        Destroy(gameObject);
+        base.Destroy();
     }
 
     public override object GetData()
