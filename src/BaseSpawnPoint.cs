@@ -34,7 +34,7 @@ public class BaseSpawnPoint : MonoBehaviour
 
             if (character)
             {
-                OnMyCharEntered(otherGameObject.GetComponent<Character>());
+                OnMyCharEntered(character);
             }
         }
     }
