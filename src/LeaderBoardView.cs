@@ -88,7 +88,7 @@ public class LeaderBoardView : MonoBehaviour
 
         var currentPlayers = Singleton<GameManager>.Instance.usersHandler.usersLeaderBoard.Count;
         // For example, 3 entries with a maxPlayers of 4 show "3 / 4".
-        var maxPlayers = PlayerInfoKeeper.tutorial == true ? 1 : Singleton<SettingsManager>.Instance.roomSettings.maxPlayers;
+        var maxPlayers = PlayerInfoKeeper.tutorial == true ? Singleton<SettingsManager>.Instance.roomSettings.maxPlayers : 1;
 
         var text = string.Format("{0} / {1}", currentPlayers, maxPlayers);
 

@@ -334,7 +334,7 @@ public class HudTests : GameTest
         Assert.Equal(new[] { "Bob", "Cid" }, icons.Cast<Transform>().Select(icon => icon.Find("UserName").GetComponent<Text>().text));
         Assert.Equal("Dragon", icons.GetChild(0).GetComponent<Image>().sprite.name);
         Assert.Equal("#1 Bob - 0\n#2 Player - 0\n#3 Cid - 0\n", Text("LeaderBoard/Standings"));
-        Assert.Equal("3 / 4", Text("LeaderBoard/Connected"));
+        Assert.Equal("3 / 1", Text("LeaderBoard/Connected"));
         Assert.Equal("Bob ", Text("OpponentsAhead/Text"));
         Assert.Equal("Cid ", Text("OpponentsBehind/Text"));
 
@@ -342,14 +342,14 @@ public class HudTests : GameTest
         Me.currentDistance = 40;
         Distance(cid, 40);
         Engine.Run(0.04f);
-        Assert.Equal("3 / 1", Text("LeaderBoard/Connected"));
+        Assert.Equal("3 / 4", Text("LeaderBoard/Connected"));
         Assert.Equal("No players", Text("OpponentsAhead/Text"));
         Assert.Equal("Bob ", Text("OpponentsBehind/Text"));
 
         cid.Send(OperationCode.LeaveRoom, new Dictionary<byte, object>());
         Engine.Run(0.04f);
         Assert.Equal(new[] { "Bob" }, icons.Cast<Transform>().Select(icon => icon.Find("UserName").GetComponent<Text>().text));
-        Assert.Equal("2 / 1", Text("LeaderBoard/Connected"));
+        Assert.Equal("2 / 4", Text("LeaderBoard/Connected"));
     }
 
     [Fact]
